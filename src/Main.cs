@@ -1451,7 +1451,7 @@ public class Main : MonoBehaviour
         // try is rejected, the last spot is used anyway.
         while (!genOk && genTries < 1000)
         {
-            pos = new Vector3(UnityEngine.Random.Range(BOTTOM + MARGIN, TOP - MARGIN), 0, UnityEngine.Random.Range(RIGHT + MARGIN, LEFT + MARGIN));
+            pos = new Vector3(UnityEngine.Random.Range(BOTTOM + MARGIN, TOP - MARGIN), 0, UnityEngine.Random.Range(RIGHT + MARGIN, LEFT - MARGIN));
 
             bool positionOk = false;
 
