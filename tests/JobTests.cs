@@ -35,7 +35,7 @@ public class JobTests : Play
         Assert.Equal(1f - m.modelDog.sizeGene / 100f, GameObject.Find("alphaDogContainer").transform.position.y, 3);
 
         Host.Run(1.2f);
-        string size = m.modelDog.sizeGene < 33 ? "Small" : m.modelDog.sizeGene < 77 ? "Med" : "Big";
+        string size = SizeClass(m.modelDog);
         Assert.Equal(new[] { "soundObject: bark" + size + "0", "soundObject: bark" + size + "1" },
             AudioSource.log.Where(s => s.StartsWith("soundObject")));
         foreach (Transform letter in m.titleObject.transform) Assert.False(letter.GetComponent<letterShake>().enabled);
@@ -113,6 +113,10 @@ public class JobTests : Play
         Assert.Contains(Enumerable.Range(0, herd.Length), i => Mathf.Abs(herd[i].transform.rotation.eulerAngles.y - heading[i]) > 10f);
         Assert.All(m.dogs, d => Assert.True(d.transform.position.x >= 0f && d.transform.position.x <= 100f
             && d.transform.position.z >= 0f && d.transform.position.z <= 100f));
+        Assert.Contains(m.dogs, d => d.behavior.state == "idle");
+        herd[1].transform.position = herd[0].transform.position + new Vector3(5f, 0f, 0f);
+        Host.Step();
+        Assert.Contains(herd[1].behavior.rb, herd[0].GetComponent<NearSensor>().targets);
 
         herd[0].breed(herd[1]);
         Dog puppy = m.dogs.Last();
@@ -168,11 +172,12 @@ public class JobTests : Play
     {
         Main m = Game();
         Dog dog = Herd(new Vector3(40f, 0f, 50f))[0];
+        dog.sizeGene = 20;
         MouseOn(dog);
         Host.Step();
         Press();
         Assert.True(dog.dragAndDrop.dragged);
-        Assert.Contains(AudioSource.log, s => s.Contains(": pickup"));
+        Assert.Contains("dog(Clone): pickupSmall", AudioSource.log);
         MouseAt(new Vector3(30f, 0f, 60f));
         Host.Run(0.2f);
         Assert.True(Vector3.Distance(new Vector3(30f, dog.dragAndDrop.DRAG_HEIGHT, 60f), dog.transform.position) < 0.01f);

@@ -61,6 +61,9 @@ public abstract class Play : IDisposable
         chaser.behavior.chaseTarget = target.behavior.rb;
     }
 
+    // The size class of a dog's sounds, as the title's barks pick it.
+    protected static string SizeClass(Dog dog) => dog.sizeGene < 33 ? "Small" : dog.sizeGene < 77 ? "Med" : "Big";
+
     protected static void Press() { Host.SetButton(true); Host.Step(); }
     protected static void Release() { Host.SetButton(false); Host.Step(); }
     protected static void Click() { Press(); Release(); }

@@ -123,6 +123,29 @@ public class RuleTests : Play
     }
 
     [Fact]
+    public void NewDogsArePlacedInsideThePenMargins()
+    {
+        Main m = Game();
+        Herd();
+        for (int i = 0; i < 30; i++)
+        {
+            Vector3 p = m.createDog(50, 50, 50, 50, 50, 0f).transform.position;
+            Assert.True(p.x >= 10f && p.x <= 90f && p.z >= 10f && p.z <= 90f, p.ToString());
+        }
+    }
+
+    [Fact]
+    public void WallAvoidancePushesBackWhenTheLookAheadLeavesThePen()
+    {
+        Game();
+        Dog dog = Herd(new Vector3(5f, 0f, 50f))[0];
+        dog.behavior.rb.velocity = new Vector3(-5f, 0f, 0f);
+        Near(new Vector3(dog.GetComponent<SteeringBasics>().maxAcceleration, 0f, 0f), dog.GetComponent<WallAvoidance>().getSteering());
+        dog.behavior.rb.velocity = new Vector3(5f, 0f, 0f);
+        Assert.Equal(Vector3.zero, dog.GetComponent<WallAvoidance>().getSteering());
+    }
+
+    [Fact]
     public void SiblingsRefuseToMate()
     {
         Main m = Game();
