@@ -6,9 +6,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    [AttributeUsage(AttributeTargets.Field)]
-    public class SerializeField : Attribute { }
-
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute
     {
@@ -24,8 +21,6 @@ namespace UnityEngine
 
         public virtual string name { get => objectName; set => objectName = value; }
 
-        public int GetInstanceID() => instanceId;
-
         // A destroyed object equals null and converts to false, as in Unity.
         static bool Missing(Object o) => o is null || o.destroyed;
         public static bool operator ==(Object a, Object b) =>
@@ -37,7 +32,6 @@ namespace UnityEngine
         public override string ToString() => name;
 
         public static T Instantiate<T>(T original) where T : Object => (T)Host.Clone(original);
-        public static Object Instantiate(Object original) => Host.Clone(original);
 
         // Takes effect at the end of the frame, or t seconds of game time later.
         public static void Destroy(Object obj, float t = 0f) => Host.Destroy(obj, t);
@@ -120,18 +114,10 @@ namespace UnityEngine
 
     public sealed class Coroutine : YieldInstruction
     {
-        internal readonly MonoBehaviour owner;
-        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal MonoBehaviour owner;
+        internal IEnumerator routine;
         internal float resumeAt;
-        internal Coroutine waitingFor;
-        internal bool done;
         internal int frame;
-
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            this.owner = owner;
-            stack.Push(routine);
-        }
     }
 
     public class MonoBehaviour : Behaviour
@@ -149,29 +135,25 @@ namespace UnityEngine
 
     public class Transform : Component, IEnumerable
     {
-        Vector3 localPositionValue = Vector3.zero;
-        Quaternion localRotationValue = Quaternion.identity;
-        Vector3 localScaleValue = Vector3.one;
+        public Vector3 localPosition = Vector3.zero;
+        public Quaternion localRotation = Quaternion.identity;
+        public Vector3 localScale = Vector3.one;
         [NonSerialized] internal Transform parentT;
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
 
-        public Vector3 localPosition { get => localPositionValue; set => localPositionValue = value; }
-        public Quaternion localRotation { get => localRotationValue; set => localRotationValue = value; }
-        public Vector3 localScale { get => localScaleValue; set => localScaleValue = value; }
-
         public Vector3 position
         {
-            get => parentT is null ? localPositionValue : parentT.TransformPoint(localPositionValue);
-            set => localPositionValue = parentT is null ? value : parentT.InverseTransformPoint(value);
+            get => parentT is null ? localPosition : parentT.TransformPoint(localPosition);
+            set => localPosition = parentT is null ? value : parentT.InverseTransformPoint(value);
         }
 
         public Quaternion rotation
         {
-            get => parentT is null ? localRotationValue : parentT.rotation * localRotationValue;
-            set => localRotationValue = parentT is null ? value : Quaternion.Inverse(parentT.rotation) * value;
+            get => parentT is null ? localRotation : parentT.rotation * localRotation;
+            set => localRotation = parentT is null ? value : Quaternion.Inverse(parentT.rotation) * value;
         }
 
-        public Vector3 lossyScale => parentT is null ? localScaleValue : Vector3.Scale(parentT.lossyScale, localScaleValue);
+        public Vector3 lossyScale => parentT is null ? localScale : Vector3.Scale(parentT.lossyScale, localScale);
 
         // Keeps the world position, rotation and scale, as Unity does.
         public Transform parent
@@ -185,7 +167,7 @@ namespace UnityEngine
                 position = p;
                 rotation = r;
                 Vector3 ps = value is null ? Vector3.one : value.lossyScale;
-                localScaleValue = new Vector3(s.x / ps.x, s.y / ps.y, s.z / ps.z);
+                localScale = new Vector3(s.x / ps.x, s.y / ps.y, s.z / ps.z);
             }
         }
 
@@ -195,8 +177,6 @@ namespace UnityEngine
             parentT = value;
             value?.children.Add(this);
         }
-
-        public int childCount => children.Count;
 
         public Transform GetChild(int index) => children[index];
 
@@ -208,15 +188,15 @@ namespace UnityEngine
 
         public Vector3 TransformPoint(Vector3 p)
         {
-            Vector3 w = localPositionValue + localRotationValue * Vector3.Scale(localScaleValue, p);
+            Vector3 w = localPosition + localRotation * Vector3.Scale(localScale, p);
             return parentT is null ? w : parentT.TransformPoint(w);
         }
 
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             if (!(parentT is null)) p = parentT.InverseTransformPoint(p);
-            Vector3 l = Quaternion.Inverse(localRotationValue) * (p - localPositionValue);
-            return new Vector3(l.x / localScaleValue.x, l.y / localScaleValue.y, l.z / localScaleValue.z);
+            Vector3 l = Quaternion.Inverse(localRotation) * (p - localPosition);
+            return new Vector3(l.x / localScale.x, l.y / localScale.y, l.z / localScale.z);
         }
 
         public void Translate(Vector3 translation, Space relativeTo)

@@ -105,7 +105,6 @@ namespace UnityEngine
     {
         public Collider collider;
         public float distance;
-        public Vector3 point;
     }
 
     public static class Physics
@@ -123,7 +122,7 @@ namespace UnityEngine
             var hits = new List<RaycastHit>();
             foreach (Collider c in Colliders())
                 if (c.Raycast(ray, out float d) && d <= maxDistance)
-                    hits.Add(new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) });
+                    hits.Add(new RaycastHit { collider = c, distance = d });
             return hits.ToArray();
         }
 
