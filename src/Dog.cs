@@ -145,7 +145,6 @@ public class Dog : MonoBehaviour {
 		puppy.growth = PUPPY_SCALE;
 		puppy.resetScale ();
 		puppy.behavior.movePosition = pos;
-		puppy.dragAndDrop.targetPosition = pos;
 	}
 
 	// Between the two parents' genes, both included.
