@@ -87,7 +87,7 @@ public static class Program
             o.WriteLine($"  dog {d.id} {d.behavior.state}{(d.mature ? "" : " puppy")}{(d.dead ? " dead" : "")}" +
                 $" genes {d.sizeGene} {d.buildGene} {d.heightGene} {d.colorGene} {d.earGene} inbreeding {d.inbreeding:0}" +
                 $" similarity {main.computeSimilarity(main.modelDog, d)}% at {d.transform.position}" +
-                OnScreen(d.transform.TransformPoint(new Vector3(0f, 1.5f, 0f))));
+                OnScreen(d.transform.position));
     }
 
     static void Label(TextWriter o, string name, Text field)

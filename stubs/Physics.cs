@@ -161,12 +161,14 @@ namespace UnityEngine
             touching.UnionWith(now);
         }
 
-        // A press goes to the nearest collider under the cursor.
+        // A press goes to the nearest collider under the cursor, triggers left out, as in Unity with
+        // "Queries Hit Triggers" off.
         internal static void MouseDown()
         {
             Camera cam = Camera.main;
             if (cam is null) return;
-            RaycastHit[] hits = RaycastAll(cam.ScreenPointToRay(Input.mousePosition), Mathf.Infinity);
+            RaycastHit[] hits = RaycastAll(cam.ScreenPointToRay(Input.mousePosition), Mathf.Infinity)
+                .Where(h => !h.collider.isTrigger).ToArray();
             if (hits.Length == 0) return;
             Collider nearest = hits.OrderBy(h => h.distance).First().collider;
             foreach (MonoBehaviour b in nearest.go.components.OfType<MonoBehaviour>().ToArray())

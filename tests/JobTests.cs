@@ -216,7 +216,7 @@ public class JobTests : Play
         MouseOn(pair[0]);
         Host.Step();
         Press();
-        MouseAt(pair[1].transform.position + new Vector3(2f, 0f, 0f));
+        MouseOn(pair[1]);
         Host.Run(0.2f);
         Assert.Same(pair[1], pair[0].dragAndDrop.matingTarget);
         Assert.Equal("heart", m.spotlight.GetComponent<Renderer>().material.mainTexture.name);
@@ -239,17 +239,19 @@ public class JobTests : Play
         Main m = Game();
         Herd();
         GateBehavior gate = GameObject.Find("gate").GetComponent<GateBehavior>();
+        gate.open = true;
         m.cameraObject.transform.position = new Vector3(-6f, 15f, 90f);
         MouseAt(gate.transform.position);
-        Click();
-        Assert.True(gate.open);
-        Assert.True(m.hasGated);
+        // The click comes while an immigrant walks in through the gate.
+        Assert.True(RunUntil(() => m.dogs.Any(d => Mathf.Abs(d.transform.position.z - gate.transform.position.z) < 1f), 8f));
         Click();
         Assert.False(gate.open);
+        Assert.True(m.hasGated);
         int count = m.dogs.Count;
         Host.Run(4f);
         Assert.Equal(count, m.dogs.Count);
         Click();
+        Assert.True(gate.open);
         Assert.True(RunUntil(() => m.dogs.Count > count && m.dogs.Last().behavior.immigrating, 3f));
     }
 

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -74,8 +75,15 @@ public abstract class Play : IDisposable
         Host.SetMouse(p.x, p.y);
     }
 
-    // The cursor on the middle of a dog's body.
-    protected static void MouseOn(Dog dog) => MouseAt(dog.transform.TransformPoint(new Vector3(0f, 1.5f, 0f)));
+    // The cursor where the example's `show` prints the dog on screen.
+    protected static void MouseOn(Dog dog)
+    {
+        var shown = new StringWriter();
+        Program.Command("show", shown);
+        string line = shown.ToString().Split('\n').First(l => l.StartsWith($"  dog {dog.id} "));
+        string[] w = line.Substring(line.LastIndexOf("screen ")).Split(' ');
+        Host.SetMouse(float.Parse(w[1]), float.Parse(w[2]));
+    }
 
     protected static bool RunUntil(Func<bool> done, float seconds)
     {
