@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /*
- * Pursue predicts where the target will be, the same way Evade does, and seeks that point at full
- * acceleration.
+ * Pursue predicts where the target will be, as Evade does but without shortening the time of
+ * arrival, and seeks that point at full acceleration.
  */
 public class Pursue : MonoBehaviour {
     private SteeringBasics steeringBasics;
