@@ -116,11 +116,11 @@ namespace UnityEngine
         static List<Collider> Colliders() =>
             Host.Live().SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled).ToList();
 
-        // Enabled colliders on active objects, triggers included.
+        // Enabled colliders on active objects, triggers left out, as in Unity with "Queries Hit Triggers" off.
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance)
         {
             var hits = new List<RaycastHit>();
-            foreach (Collider c in Colliders())
+            foreach (Collider c in Colliders().Where(c => !c.isTrigger))
                 if (c.Raycast(ray, out float d) && d <= maxDistance)
                     hits.Add(new RaycastHit { collider = c, distance = d });
             return hits.ToArray();
@@ -161,14 +161,12 @@ namespace UnityEngine
             touching.UnionWith(now);
         }
 
-        // A press goes to the nearest collider under the cursor, triggers left out, as in Unity with
-        // "Queries Hit Triggers" off.
+        // A press goes to the nearest collider under the cursor.
         internal static void MouseDown()
         {
             Camera cam = Camera.main;
             if (cam is null) return;
-            RaycastHit[] hits = RaycastAll(cam.ScreenPointToRay(Input.mousePosition), Mathf.Infinity)
-                .Where(h => !h.collider.isTrigger).ToArray();
+            RaycastHit[] hits = RaycastAll(cam.ScreenPointToRay(Input.mousePosition), Mathf.Infinity);
             if (hits.Length == 0) return;
             Collider nearest = hits.OrderBy(h => h.distance).First().collider;
             foreach (MonoBehaviour b in nearest.go.components.OfType<MonoBehaviour>().ToArray())

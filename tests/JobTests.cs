@@ -154,13 +154,16 @@ public class JobTests : Play
     public void HoveringADogOpensThePenFreezesItAndLabelsIt()
     {
         Main m = Game();
-        Dog dog = Herd(new Vector3(40f, 0f, 50f))[0];
+        // The neighbour's touch sphere, not its body, lies across the ray nearer than the dog.
+        Dog[] herd = Herd(new Vector3(40f, 0f, 50f), new Vector3(37f, 0f, 55f));
+        Dog dog = herd[0];
         dog.inbreeding = 60f;
         MouseOn(dog);
         Host.Run(0.1f);
         Assert.True(m.SLEffect.open);
         Assert.Equal("idle", dog.behavior.state);
         Assert.True(dog.behavior.stateCounter <= 3f);
+        Assert.True(herd[1].behavior.stateCounter > 3f);
         Assert.Equal(m.computeSimilarity(m.modelDog, dog) + "%", m.similarityField.text);
         Assert.Equal("HIGH INBREEDING", m.inbreedingField.text);
         Assert.True(m.inbreedingField.enabled);
