@@ -103,6 +103,10 @@ public class Dog : MonoBehaviour {
 		if (age > lifeSpan) {
 			// Dies where it stands, on its side.
 			dead = true;
+			// A top dies mid-mating: its mate is let go as when mating ends.
+			if (behavior.state == "mateTop") {
+				behavior.endSex ();
+			}
 			GetComponent<Rigidbody> ().velocity = Vector3.zero;
 			transform.rotation = Quaternion.Euler (0f, transform.rotation.eulerAngles.y, 90f);
 		}
@@ -116,12 +120,12 @@ public class Dog : MonoBehaviour {
 
 	/// <summary>
 	/// One puppy with mate, placed beside the parents. Each ancestor the parents share, either one
-	/// of them included, raises its inbreeding INBREEDING_STEP above their average. A mate that
-	/// died during sex (dogBehavior clears it) gives no puppy.
+	/// of them included, raises its inbreeding INBREEDING_STEP above their average. A parent that
+	/// died during sex (dogBehavior clears a dead mate) gives no puppy.
 	/// </summary>
 	public void breed(Dog mate)
 	{
-		if (mate == null) {
+		if (mate == null || dead) {
 			return;
 		}
 		Dog puppy = main.createDog (inherit (sizeGene, mate.sizeGene), inherit (buildGene, mate.buildGene), inherit (heightGene, mate.heightGene),

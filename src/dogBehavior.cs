@@ -329,11 +329,11 @@ public void randomDestination()
 
 public void stop()
 {
-		// Sets a nearby target clamped to the field. The dog stays in "move", so it arrives and
-		// goes idle almost at once.
+		// Sets a target just ahead along its heading, clamped to the field. The dog stays in "move",
+		// so it arrives and goes idle almost at once.
 		float moveDist = 0.2f;
-		float flotX = transform.position.x + moveDist * Mathf.Cos (transform.rotation.eulerAngles.y);
-		float flotZ = transform.position.z + moveDist * Mathf.Sin (transform.rotation.eulerAngles.y);
+		float flotX = transform.position.x + moveDist * Mathf.Sin (transform.rotation.eulerAngles.y * Mathf.Deg2Rad);
+		float flotZ = transform.position.z + moveDist * Mathf.Cos (transform.rotation.eulerAngles.y * Mathf.Deg2Rad);
 		flotX = Mathf.Clamp (flotX, MIN_X, MAX_X);
 		flotZ = Mathf.Clamp (flotZ, MIN_Z, MAX_Z);
 		movePosition = new Vector3 (flotX, transform.position.y, flotZ);
@@ -413,19 +413,19 @@ public void endSex()
 		state = "move";
 		walkScript.walkAngle = 0f;
 		randomDestination ();
+		transform.rotation = Quaternion.Euler (0f, transform.rotation.eulerAngles.y, 0f);
+		MeshCollider coll = gameObject.GetComponent<MeshCollider>();
+		coll.enabled = true;
+		Destroy (censorSphere);
 
 		if (fuckMate != null) {
 		dogBehavior otherBehavior = fuckMate.gameObject.GetComponent<dogBehavior> ();
 		otherBehavior.state = "move";
 		otherBehavior.walkScript.walkAngle = 0f;
 		fuckMate.transform.rotation = Quaternion.Euler (0f, transform.rotation.eulerAngles.y, 0f);
-		transform.rotation = Quaternion.Euler (0f, transform.rotation.eulerAngles.y, 0f);
 		otherBehavior.randomDestination ();
-		MeshCollider coll = gameObject.GetComponent<MeshCollider>();
-		coll.enabled = true;
 		coll = fuckMate.gameObject.GetComponent<MeshCollider>();
 		coll.enabled = true;
-		Destroy (censorSphere);
 		fuckMate.tail.GetComponent<Renderer> ().enabled = true;
 		}
 }

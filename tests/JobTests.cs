@@ -138,7 +138,8 @@ public class JobTests : Play
     public void AChasingDogThatTouchesItsIdleTargetMatesAndPuppiesFollow()
     {
         Main m = Game();
-        Dog[] pair = Herd(new Vector3(30f, 0f, 50f), new Vector3(65f, 0f, 50f));
+        Dog[] pair = Herd(new Vector3(30f, 0f, 50f), new Vector3(65f, 0f, 50f),
+            new Vector3(30f, 0f, 20f), new Vector3(65f, 0f, 20f), new Vector3(30f, 0f, 80f));
         Chase(pair[0], pair[1]);
         Assert.True(RunUntil(() => pair[0].behavior.state == "mateTop", 20f));
         Assert.Equal("mateBottom", pair[1].behavior.state);
@@ -148,6 +149,24 @@ public class JobTests : Play
         Dog[] puppies = m.dogs.Where(d => d.ancestors[0] == pair[0].id && d.ancestors[1] == pair[1].id).ToArray();
         Assert.InRange(puppies.Length, 1, m.MAX_LITTER);
         Assert.True(pair[1].tail.GetComponent<Renderer>().enabled);
+
+        // A partner that dies mid-mating gives no puppy, and the other is let go.
+        pair[0].transform.position = new Vector3(65f, 0f, 80f);
+        pair[0].behavior.freeze();
+        pair[0].behavior.stateCounter = 100f;
+        Chase(pair[2], pair[3]);
+        Chase(pair[4], pair[0]);
+        Assert.True(RunUntil(() => pair[2].behavior.state == "mateTop" && pair[4].behavior.state == "mateTop", 20f));
+        pair[3].lifeSpan = pair[4].lifeSpan = 0f;
+        Host.Step();
+        Assert.Equal("move", pair[0].behavior.state);
+        Assert.True(pair[4].behavior.censorSphere == null);
+        Assert.True(pair[0].GetComponent<MeshCollider>().enabled && pair[0].tail.GetComponent<Renderer>().enabled);
+        Host.Run(3.5f);
+        Assert.Equal("move", pair[2].behavior.state);
+        Assert.True(pair[2].behavior.censorSphere == null);
+        Assert.True(pair[2].GetComponent<MeshCollider>().enabled);
+        Assert.DoesNotContain(m.dogs, d => d.ancestors[0] == pair[2].id || d.ancestors[0] == pair[4].id);
     }
 
     [Fact]
