@@ -246,25 +246,25 @@ public class Main : MonoBehaviour
         // (BOTTOM..TOP) and z 0..100 (RIGHT..LEFT).
         float WH = 5;
 		
-		topWall = Instantiate(wallPrefab) as GameObject;
+		topWall = Instantiate(wallPrefab);
 		topWall.transform.position = new Vector3(TOP,WH/2,(LEFT-RIGHT)/2);
 		topWall.transform.localScale = new Vector3 (1, WH, LEFT-RIGHT);
 		topWall.name = "top";
 		topWall.GetComponent<Renderer> ().enabled = false;
 
-		bottomWall = Instantiate(wallPrefab) as GameObject;
+		bottomWall = Instantiate(wallPrefab);
 		bottomWall.transform.position = new Vector3(BOTTOM,WH/2,(LEFT-RIGHT)/2);
 		bottomWall.transform.localScale = new Vector3 (1,WH,LEFT-RIGHT);
 		bottomWall.name = "bottom";
 		bottomWall.GetComponent<Renderer> ().enabled = false;
 		 
-		leftWall = Instantiate(wallPrefab) as GameObject;
+		leftWall = Instantiate(wallPrefab);
 		leftWall.transform.position = new Vector3((TOP-BOTTOM)/2,WH/2,LEFT);
 		leftWall.transform.localScale = new Vector3 (TOP-BOTTOM,WH,1);
 		leftWall.name = "left";
 		leftWall.GetComponent<Renderer> ().enabled = false;
 		 
-		rightWall = Instantiate(wallPrefab) as GameObject;
+		rightWall = Instantiate(wallPrefab);
 		rightWall.transform.position = new Vector3((TOP-BOTTOM)/2,WH/2,RIGHT);
 		rightWall.transform.localScale = new Vector3 (TOP-BOTTOM,WH,1);
 		rightWall.name = "right";
@@ -461,7 +461,7 @@ public class Main : MonoBehaviour
 		
 		cameraObject.transform.rotation = Quaternion.Euler(20,90,0);
 		
-		spotlight = Instantiate(spotlightPrefab) as GameObject;
+		spotlight = Instantiate(spotlightPrefab);
 		SLEffect = spotlight.GetComponent<spotlightEffect>(); 
 		
 	
@@ -666,11 +666,11 @@ public class Main : MonoBehaviour
 					
 					// With no dogs in the pen these divisions are 0/0. The NaN averages then make
 					// randomizeGene fall back to its unbiased roll.
-					avgSize = avgSize / (float)dogs.Count;
-					avgBuild = avgBuild / (float)dogs.Count;
-					avgHeight = avgHeight / (float)dogs.Count;
-					avgColor = avgColor / (float)dogs.Count;
-					avgEar = avgEar / (float)dogs.Count;
+					avgSize = avgSize / dogs.Count;
+					avgBuild = avgBuild / dogs.Count;
+					avgHeight = avgHeight / dogs.Count;
+					avgColor = avgColor / dogs.Count;
+					avgEar = avgEar / dogs.Count;
 					
 					int genTries = 0;
 					// Same retry rule as the starting herd, but with the looser MAX_SIMILARITY
@@ -833,7 +833,7 @@ public class Main : MonoBehaviour
 							
 							draggedDog.resetScale();
 							
-							G.playDogSound("pickup", draggedDog, (float)G.FX_VOLUME);
+							G.playDogSound("pickup", draggedDog, G.FX_VOLUME);
 						}
 					}
 				}
@@ -900,7 +900,7 @@ public class Main : MonoBehaviour
 						draggedDog.expel();
 						
 						
-						G.playDogSound("cry", draggedDog, (float)G.FX_VOLUME / 2f);
+						G.playDogSound("cry", draggedDog, G.FX_VOLUME / 2f);
 						
 						// Expelled dogs leave the list at once, so similarity averages and
 						// immigration limits stop counting them.
@@ -1088,7 +1088,7 @@ public class Main : MonoBehaviour
 			if(dogDrag && outside){
 				if (xIcon == null)
 				{
-					xIcon = Instantiate(xIconPrefab) as GameObject;
+					xIcon = Instantiate(xIconPrefab);
 					xIcon.transform.localScale = draggedDog.transform.localScale;
 				}
 				Vector3 icoPos = draggedDog.transform.position;
@@ -1218,7 +1218,7 @@ public class Main : MonoBehaviour
 				
 				if (toModel != null)
 				{
-					currentDog = Instantiate(toModel) as Dog;
+					currentDog = Instantiate(toModel);
 					currentDog.transform.parent = GameObject.Find("UIDogz").transform;
 					currentDog.transform.rotation = Quaternion.Euler(0, -90f, 0);
 					currentDog.transform.localPosition = MODEL_DOG + new Vector3(0, 0, 6);
@@ -1427,7 +1427,7 @@ public class Main : MonoBehaviour
 
     public Dog createDog(int _sizeGene, int _buildGene, int _heightGene, int _colorGene, int _earGene, float _inbreeding)
     {
-        Dog dog = Instantiate(dogPrefab) as Dog;
+        Dog dog = Instantiate(dogPrefab);
         
         dog.main = GameObject.Find("main").GetComponent<Main>();
         dog.dragAndDrop = dog.GetComponent<DragAndDrop>();
@@ -1554,7 +1554,7 @@ public class Main : MonoBehaviour
 	/// </summary>
 	public Dog createModelDog(int _sizeGene, int _buildGene, int _heightGene, int _colorGene, int _earGene, int _inbreeding){
 		
-		Dog dog = Instantiate(dogPrefab) as Dog;
+		Dog dog = Instantiate(dogPrefab);
 		dog.GetComponent<DragAndDrop>().enabled = false;
 		dog.GetComponent<dogBehavior>().enabled = false;
 		dog.GetComponent<Walking>().enabled = false;

@@ -121,7 +121,7 @@ void Update () {
 					if (which == 1) {
 						// The pick may be this dog itself or a mating dog. Both cases fall back to
 						// stop().
-						Dog opponent = (Dog)main.dogs [Random.Range (0, main.dogs.Count)];
+						Dog opponent = main.dogs [Random.Range (0, main.dogs.Count)];
 						if (opponent.dead) {
 							stop ();
 						} else {
@@ -392,7 +392,7 @@ public void startSex(Dog otherDog)
 		fuckCounter = 0f;
 
 		Vector3 goalPos = fuckMate.transform.TransformPoint (fuckMate.mesh.vertices [fuckMate.tailVertex]);
-		censorSphere = (GameObject) Instantiate (censorSpherePrefab);
+		censorSphere = Instantiate (censorSpherePrefab);
 		censorSphere.transform.position = goalPos;
 		// Scales with the pair's average size. Scales of 1 and 1.2 give 11.
 		float tempScale = (transform.localScale.x + fuckMate.transform.localScale.x) / 2f * 10f;

@@ -17,7 +17,7 @@ void Start () {
 void Update () {
 		int target = Mathf.RoundToInt(main.sma);
 		// Closes 1/50 of the gap each frame, easing toward the rounded main.sma.
-		num += (float)(target - num)/50f;
+		num += (target - num)/50f;
 		txt.text = Mathf.RoundToInt(num).ToString() + "%";
 }
 }

@@ -63,7 +63,7 @@ public class spotlightEffect : MonoBehaviour {
 				float time = map( spotlightCounter, TWEEN_DELAY, SPOTLIGHT_TWEEN, 0, 1 );
 				// Sine ease-out: at half time the scale is already about 0.71 of the way (sin of a
 				// quarter pi).
-				time = Mathf.Sin (time * (float)Mathf.PI * 0.5f);
+				time = Mathf.Sin (time * Mathf.PI * 0.5f);
 
 				float scale = Mathf.Lerp (startingScale, targetScale, time);
 
