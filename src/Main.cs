@@ -281,7 +281,7 @@ public class Main : MonoBehaviour
 			dog.transform.parent = child;
 			dog.transform.localPosition = Vector3.zero;
             Destroy(child.FindChild("polySurface1").gameObject);
-            dog.transform.localRotation = Quaternion.identity; ;
+            dog.transform.localRotation = Quaternion.identity;
 			
         }
 
@@ -716,8 +716,6 @@ public class Main : MonoBehaviour
 			bool showPen = false;
 			
 			
-			//for reference 
-			RaycastHit penHit;
 			planePoint = VECTOR_NULL;
 			
 			Ray penRay = Camera.main.ScreenPointToRay(Input.mousePosition);
@@ -791,10 +789,6 @@ public class Main : MonoBehaviour
 					    		hit.distance < hitDistance)
 					{
 						
-						bool hc = false;
-						
-						hc = (hit.collider.GetType() == typeof(MeshCollider));
-
 						//For dogs of the same rank (either both Mesh or both Capsule), pick closest dog.  For Mesh dogs, pick the closest
 						//dog if it's only within a certain distance dogDistance (10); otherwise pick other dogs.
 						if (hit.distance < dogDistance && hit.collider.GetType() == typeof(MeshCollider) 
@@ -981,8 +975,6 @@ public class Main : MonoBehaviour
 					proj.y = SPOTLIGHT_Y;
 					spotlight.transform.position = proj;
 					planePoint.y = draggedDog.dragAndDrop.targetPosition.y;
-					
-					Vector3 tp = draggedDog.transform.position;
 					
 					
 					if(!above)
@@ -1193,7 +1185,6 @@ public class Main : MonoBehaviour
 			}
 			
 			Dog toModel = null;
-			bool modelIsDragged = false;
 			similarityField.enabled = true;
 			if (draggedDog != null)
 			{
@@ -1232,7 +1223,6 @@ public class Main : MonoBehaviour
 					currentDog.GetComponent<TailWag>().enabled = false;
 					currentDog.name = "currentDog";
 					GUIdog = toModel;
-					modelIsDragged = true;
 					
 					similarityField.text = computeSimilarity(modelDog, currentDog) + "%";
 					

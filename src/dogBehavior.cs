@@ -225,7 +225,6 @@ void Update () {
 				stop ();
 			} else {
 				accelMove = pursue.getSteering (chaseTarget);
-				float d = Vector3.Distance (chaseTarget.transform.position, transform.position);
 				Dog otherDog = chaseTarget.gameObject.GetComponent<Dog>();
 				if (otherDog.dead) {
 					stop();
